@@ -274,6 +274,17 @@ public class AdsController : MonoBehaviour {
 	}
 
 	void OnAdAvailable(Ad ad) {
+
+		if (ad.AdFormat == AdFormat.BANNER) {
+            bannerAd = (BannerAd)ad;
+            bannerAd.Show();
+        } else if (ad.AdFormat == AdFormat.INTERSTITIAL) {
+            requestingInterstitial = false;
+            interstitialAd = ad;
+        } else if (ad.AdFormat == AdFormat.VIDEO) {
+            requestingRewardedAd = false;
+            ad.Start();
+        }
 	}
 
 	void OnAdNotAvailable(AdFormat adFormat) {
@@ -286,6 +297,7 @@ public class AdsController : MonoBehaviour {
 
             FirebaseAnalytics.LogEvent("ADS", "Action", "Interstitial FAILED");
             FirebaseAnalytics.LogEvent("ADS_Interstitial_Not_Available", "Action", "Rewarded Video FAILED");
+            StartCoroutine(RequestInterstitialAfterFail());
         } else if (adFormat == AdFormat.VIDEO) {
             requestingRewardedAd = false;
             FirebaseAnalytics.LogEvent("ADS", "Action", "Rewarded Video FAILED");
@@ -337,17 +349,26 @@ public class AdsController : MonoBehaviour {
         if (result.AdFormat == AdFormat.VIDEO && result.Status == AdStatus.SUCCESS && result.Message == "CLOSE_FINISHED") {
             //User has watched the rewardedVideoAd in full
 
-            int levels = PlayerPrefs.GetInt("LevelsOpen", 0);
-
-            PlayerPrefs.SetString("last_play_timestamp", string.Empty);
-            PlayerPrefs.SetInt("LevelsOpen", levels + 1);
-
             FirebaseAnalytics.LogEvent("ADS", "Action", "Rewarded Video COMPLETED");           
 
-            if (SceneManager.GetActiveScene().buildIndex == 1) { //Main -> go to GAMEMODES (Free Play)
-                SceneManager.LoadScene(1);
+            if (PlayerPrefs.GetInt("reward_type", -1) == (int)PickUpController.PickUpType.FINISH_DAILY_CHALLENGE) {
+                //Daily challenge -> unlock and open tomorrow's level
+                PlayerPrefs.DeleteKey("reward_type");
+                SecurePlayerPrefs.Init();
+                SecurePlayerPrefs.SetString("TOMORROW_UNLOCKED", "TOMORROW_UNLOCKED");
+                FindObjectOfType<DailyChallenge>().ButtonTomorrowChallengePressed();
             } else {
-                SceneManager.LoadScene(levels + 2);
+
+                int levels = PlayerPrefs.GetInt("LevelsOpen", 0);
+
+                PlayerPrefs.SetString("last_play_timestamp", string.Empty);
+                PlayerPrefs.SetInt("LevelsOpen", levels + 1);
+
+                if (SceneManager.GetActiveScene().buildIndex == 1) { //Main -> go to GAMEMODES (Free Play)
+                    SceneManager.LoadScene(1);
+                } else {
+                    SceneManager.LoadScene(levels + 2);
+                }
             }
         }
 

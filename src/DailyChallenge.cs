@@ -437,11 +437,8 @@ public class DailyChallenge : MonoBehaviour
                     SecurePlayerPrefs.DeleteKey("YESTERDAY_SCORE");
                 }
                 SecurePlayerPrefs.DeleteKey("LAST_SCORE");
-                // Cached rankings and per-day best times are reset so the new day starts empty;
-                // requestLevelsData fetches the rankings before the levels, so the new day's cache
-                // is wiped here.
-                SecurePlayerPrefs.DeleteKey("YESTERDAY_HIGHSCORE");
-                SecurePlayerPrefs.DeleteKey("TODAY_HIGHSCORE");
+                // Per-day best times are reset so the new day starts empty; the cached rankings
+                // stay, since requestLevelsData has just fetched the new day's before the levels.
                 SecurePlayerPrefs.DeleteKey("BestTimeProceduralToday");
                 SecurePlayerPrefs.DeleteKey("BestTimeProceduralTomorrow");
                 SecurePlayerPrefs.DeleteKey("TOMORROW_UNLOCKED");
@@ -472,6 +469,7 @@ public class DailyChallenge : MonoBehaviour
     IEnumerator requestURLBaseAndData()
     {
         yield return null;
+        yield return StartCoroutine(requestLevelsData());
     }
 
     IEnumerator requestLevelsData()
@@ -739,7 +737,7 @@ public class DailyChallenge : MonoBehaviour
                 timesText.text += "</color>";
 
                 streaksText.text += "<#00eaff>";
-                streaksText.text += GetStreakIconIndex(data.data[i].streak) + "\n";
+                streaksText.text += GetStreakIconIndex(GetStreak()) + "\n";
                 streaksText.text += "</color>";
             }
         } else

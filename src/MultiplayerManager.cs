@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MultiplayerManager : MonoBehaviour
+{
+    // A multiplayer game sets this to false.
+    public static bool isSinglePlayer = true;
+}

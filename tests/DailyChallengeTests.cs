@@ -122,6 +122,33 @@ public class DailyChallengeTests : World
     }
 
     [Fact]
+    public void RewardedVideoReportsNoFillUnlocksTomorrowAndElseGrantsALevel()
+    {
+        Resume(60);
+        SecurePlayerPrefs.SetString("Tomorrow", "353");
+        FyberPlugin.Fyber.noFill = true;
+        screen.RewardedVideoAccepted();
+        Assert.True(screen.loadingPanel.activeSelf);
+        StandIn.Frame();
+        Assert.True(screen.errorVideoPanel.activeSelf);
+        Assert.False(screen.loadingPanel.activeSelf);
+
+        FyberPlugin.Fyber.noFill = false;
+        screen.RewardedVideoAccepted();
+        StandIn.Frame();
+        Assert.Equal("TOMORROW_UNLOCKED", SecurePlayerPrefs.GetString("TOMORROW_UNLOCKED"));
+        Assert.False(PlayerPrefs.HasKey("reward_type") || PlayerPrefs.HasKey("LevelsOpen"));
+        Assert.Equal("353", SecurePlayerPrefs.GetString("level_id"));
+        Assert.Equal("LevelProcedural", SceneManager.GetActiveScene().name);
+
+        // Any other video opens the next level.
+        AdsController.Instance.showRewardedVideo(null);
+        StandIn.Frame();
+        Assert.Equal(1, PlayerPrefs.GetInt("LevelsOpen"));
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
     public void SignInRefusedShowsTheLoginButtonAndAcceptedLogsInAtTheServer()
     {
         Serve();

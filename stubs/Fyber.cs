@@ -13,15 +13,14 @@ namespace FyberPlugin
     {
         // Host side: true makes every request come back without an ad.
         public static bool noFill;
-        public static bool started;
 
         public static Fyber With(string appId) { return new Fyber(); }
         public Fyber WithSecurityToken(string securityToken) { return this; }
-        public void Start() { started = true; }
+        public void Start() { }
 
         internal static void Reset()
         {
-            noFill = started = false;
+            noFill = false;
             User.gdprConsent = null;
         }
     }

@@ -19,7 +19,7 @@ using (GameServer server = new GameServer(Path.GetFullPath(data)))
     DailyChallenge screen = DailyChallengeScene.BuildScreen();
 
     StandIn.Frame();
-    StandIn.RunUntil(() => !screen.downloadPanel.activeSelf, 30);
+    StandIn.RunUntil(() => !screen.downloadPanel.activeSelf || screen.versionErrorPanel.activeSelf, 30);
     StandIn.RunFor(1);
 
     Console.WriteLine();
@@ -29,20 +29,20 @@ using (GameServer server = new GameServer(Path.GetFullPath(data)))
     if (screen.timer.activeInHierarchy) Console.WriteLine("Next challenge in: " + screen.timer.GetComponent<Text>().text);
     Board("Yesterday", screen.yesterdayNamesObject, screen.yesterdayTimesObject);
     Board("Today", screen.todayNamesObject, screen.todayTimesObject);
-    Console.WriteLine(screen.username.activeSelf ? "Signed in: " + screen.username.GetComponent<TextMeshProUGUI>().text : "Not signed in: the login button is shown");
+    Console.WriteLine(screen.username.activeSelf ? "Signed in: " + Plain(screen.username) : "Not signed in: the login button is shown");
 }
 
 static void Board(string title, GameObject names, GameObject times)
 {
     Console.WriteLine(title + ":");
-    foreach (var line in Lines(names).Zip(Lines(times)).Where(l => l.First != ""))
+    foreach (var line in Plain(names).Split('\n').Zip(Plain(times).Split('\n')).Where(l => l.First != ""))
     {
         Console.WriteLine("  " + line.First.PadRight(40) + line.Second);
     }
 }
 
-// The table's rows without their colour tags.
-static string[] Lines(GameObject table)
+// A label's text without its rich text tags.
+static string Plain(GameObject label)
 {
-    return Regex.Replace(table.GetComponent<TextMeshProUGUI>().text, "<[^>]*>", "").Split('\n');
+    return Regex.Replace(label.GetComponent<TextMeshProUGUI>().text, "<[^>]*>", "");
 }

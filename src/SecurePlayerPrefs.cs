@@ -39,11 +39,12 @@ public static class SecurePlayerPrefs
 
     public static string GetString(string name, string defaultValue)
     {
-        if (!PlayerPrefs.HasKey(Name(name)))
+        string stored = PlayerPrefs.GetString(Name(name), null);
+        if (stored == null)
         {
             return defaultValue;
         }
-        string[] parts = PlayerPrefs.GetString(Name(name)).Split(':');
+        string[] parts = stored.Split(':');
         using (Aes aes = Aes.Create())
         {
             aes.Key = key;

@@ -43,7 +43,6 @@ public abstract class World : IDisposable
 
     public void Dispose()
     {
-        StandIn.Reset();
         if (server != null) server.Dispose();
     }
 }

@@ -183,6 +183,7 @@ public class AdsController : MonoBehaviour {
 					if (string.IsNullOrEmpty(imgRequest.error)) {
 						StartCoroutine(saveImage(i, imgRequest.texture));
 					} else {
+						this.setNumAds(i);
 						break;
 					}
 				}
@@ -218,6 +219,9 @@ public class AdsController : MonoBehaviour {
 				currentAd = (currentAd + 1) % numAds;
 				Texture2D ad = getImage(currentAd);
 				if (ad != null) {
+					if (image.texture != null) {
+						Destroy(image.texture);
+					}
 					image.texture = ad;
 					image.enabled = true;
 				} else {
@@ -296,7 +300,7 @@ public class AdsController : MonoBehaviour {
             interstitialAd = null;
 
             FirebaseAnalytics.LogEvent("ADS", "Action", "Interstitial FAILED");
-            FirebaseAnalytics.LogEvent("ADS_Interstitial_Not_Available", "Action", "Rewarded Video FAILED");
+            FirebaseAnalytics.LogEvent("ADS_Interstitial_Not_Available", "Action", "Interstitial FAILED");
             StartCoroutine(RequestInterstitialAfterFail());
         } else if (adFormat == AdFormat.VIDEO) {
             requestingRewardedAd = false;

@@ -10,8 +10,8 @@ public class BlockSpinningLaser : BlockWithParams {
 	public override void Init(string parameters)
 	{
 		string [] parts = parameters.Split('-');
-		// float.Parse reads the speed with the current culture's decimal separator.
-		float speed = float.Parse(parts[1]);
+		// The speed is read with a decimal point whatever the device's culture.
+		float speed = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
 		
 		Init(speed);
 	}

@@ -40,8 +40,9 @@ public class Chrono : MonoBehaviour {
             time += Time.deltaTime;
             if (frame == 0) {
                 sb.Length = 0;
-                // For example, time 75.25 shows 01:15.250.
-                chronoText.text = sb.AppendFormat("{0:00}:{1:00}.{2:000}", (int)time / 60, (int)time % 60, (time - (int)time) * 1000).ToString();
+                // For example, time 75.25 shows 01:15.250; it is rounded to whole milliseconds first.
+                int ms = (int)System.Math.Round(time * 1000);
+                chronoText.text = sb.AppendFormat("{0:00}:{1:00}.{2:000}", ms / 60000, ms / 1000 % 60, ms % 1000).ToString();
             }
             // Text is rebuilt only every fifth frame to limit string work; time still accumulates
             // every frame.
@@ -57,7 +58,7 @@ public class Chrono : MonoBehaviour {
     /// <summary>
     /// Writes the final value at once, since Update may have skipped the last frames.
     /// </summary>
-    public void stopChrono() { stopped = true; sb.Length = 0; chronoText.text = sb.AppendFormat("{0:00}:{1:00}.{2:000}", (int)time / 60, (int)time % 60, (time - (int)time) * 1000).ToString(); }
+    public void stopChrono() { stopped = true; sb.Length = 0; int ms = (int)System.Math.Round(time * 1000); chronoText.text = sb.AppendFormat("{0:00}:{1:00}.{2:000}", ms / 60000, ms / 1000 % 60, ms % 1000).ToString(); }
 
     public void startChrono() { stopped = false;  }
 

@@ -172,7 +172,8 @@ public class DailyChallenge : MonoBehaviour
 
     /// <summary>
     /// The countdown coroutine is stopped while paused and rebuilt from the stored deadline on
-    /// resume, so time spent in the background is counted.
+    /// resume, so time spent in the background is counted; a deadline passed meanwhile reloads
+    /// the scene, as the countdown does at zero.
     /// </summary>
     private void OnApplicationPause(bool isPaused)
     {
@@ -192,6 +193,11 @@ public class DailyChallenge : MonoBehaviour
                 long restTime = nextCheck - ticks;
                 countdownCoroutine = StartCountdown(restTime);
                 StartCoroutine(countdownCoroutine);
+            }
+            else if (nextCheck > 0)
+            {
+                PlayerPrefs.DeleteKey("NEXT_LEVELS_CHECK");
+                SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
             }
         }
     }
@@ -497,6 +503,7 @@ public class DailyChallenge : MonoBehaviour
         {
             ProcessHighscoreData(yesterdayHighscoreRequest.text, false, false);
         }
+        yesterdayHighscoreRequest.Dispose();
 
         timeout = Time.timeSinceLevelLoad;
         WWW todayHighscoreRequest = new WWW(baseUrl + API.PATH + "getAppRanking", null, headers);
@@ -515,6 +522,7 @@ public class DailyChallenge : MonoBehaviour
             // Only the today ranking refreshes the UI; the yesterday one just caches its data.
             ProcessHighscoreData(todayHighscoreRequest.text, true, true);
         }
+        todayHighscoreRequest.Dispose();
 
         timeout = Time.timeSinceLevelLoad;
         WWW request = new WWW(url, null, headers);
@@ -547,6 +555,7 @@ public class DailyChallenge : MonoBehaviour
             downloadPanel.SetActive(false);
             errorPanel.SetActive(true);
         }
+        request.Dispose();
     }
 
     public void OnCancelErrorPanel()
@@ -644,12 +653,12 @@ public class DailyChallenge : MonoBehaviour
             if (yesterdayHighscore != null)
             {
                 RankingData yesterdayData = JsonUtility.FromJson<RankingData>(yesterdayHighscore);
-                FillHighscoreTable(yesterdayNamesObject, yesterdayTimesObject, yesterdayStreaksObject, yesterdayData, yesterdayPlayerScore, -1, "Alex");
+                FillHighscoreTable(yesterdayNamesObject, yesterdayTimesObject, yesterdayStreaksObject, yesterdayData, yesterdayPlayerScore, -1, GooglePlayGames.PlayGamesPlatform.Instance.GetUserDisplayName());
             }
             if (todayHighscore != null)
             {
                 RankingData todayData = JsonUtility.FromJson<RankingData>(todayHighscore);
-                FillHighscoreTable(todayNamesObject, todayTimesObject, todayStreaksObject, todayData, todayPlayerScore, -1, "Alex");
+                FillHighscoreTable(todayNamesObject, todayTimesObject, todayStreaksObject, todayData, todayPlayerScore, -1, GooglePlayGames.PlayGamesPlatform.Instance.GetUserDisplayName());
             }
         }
         catch
@@ -721,6 +730,7 @@ public class DailyChallenge : MonoBehaviour
                 {
                     namesText.text += (i + 1) + ". " + data.data[i].name + "\n";
                     timesText.text += FormatTime(data.data[i].time) + "\n";
+                    streaksText.text += GetStreakIconIndex(data.data[i].streak) + "\n";
                 }
             }
 
@@ -736,6 +746,7 @@ public class DailyChallenge : MonoBehaviour
                 timesText.text += FormatTime(score) + "\n";
                 timesText.text += "</color>";
 
+                streaksText.text += "···\n";
                 streaksText.text += "<#00eaff>";
                 streaksText.text += GetStreakIconIndex(GetStreak()) + "\n";
                 streaksText.text += "</color>";
@@ -781,6 +792,7 @@ public class DailyChallenge : MonoBehaviour
                 {
                     namesText.text += (i + 1) + ". " + data.data[i].name + "\n";
                     timesText.text += FormatTime(data.data[i].time) + "\n";
+                    streaksText.text += GetStreakIconIndex(data.data[i].streak) + "\n";
                 }
             }
             // A server position beyond the top ten is appended below an ellipsis with its real
@@ -799,8 +811,9 @@ public class DailyChallenge : MonoBehaviour
                 timesText.text += FormatTime(score) + "\n";
                 timesText.text += "</color>";
 
+                streaksText.text += "···\n";
                 streaksText.text += "<#00eaff>";
-                streaksText.text += GetStreakIconIndex(data.data[i].streak) + "\n";
+                streaksText.text += GetStreakIconIndex(GetStreak()) + "\n";
                 streaksText.text += "</color>";
             }
 

@@ -22,15 +22,15 @@ public class LaserLeftRight : BlockWithParams
     public override void Init(string parameters)
     {
         // Parameters are dash-separated; the second field is length and an optional third is
-        // speed, e.g. "x-4-2.5" sets length 4 and speed 2.5. float.Parse throws on non-numeric
-        // fields.
+        // speed, e.g. "x-4-2.5" sets length 4 and speed 2.5 whatever the device's culture. float.Parse
+        // throws on non-numeric fields.
         string[] splittedResult = parameters.Split('-');
         if(splittedResult.Length == 2)
         {
-            SetConf(float.Parse(splittedResult[1]), speed);
+            SetConf(float.Parse(splittedResult[1], System.Globalization.CultureInfo.InvariantCulture), speed);
         } else if(splittedResult.Length == 3)
         {
-            SetConf(float.Parse(splittedResult[1]), float.Parse(splittedResult[2]));
+            SetConf(float.Parse(splittedResult[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(splittedResult[2], System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 

@@ -83,6 +83,17 @@ public class DailyChallengeTests : World
         Assert.True(StandIn.RunUntil(() => loaded == 3, 2));
         Assert.False(PlayerPrefs.HasKey("NEXT_LEVELS_CHECK"));
         Assert.True(screen == null);
+
+        // A deadline that passed in the background reloads the scene on resume.
+        StandIn.Reset();
+        Resume(60);
+        loaded = -1;
+        StandIn.sceneLoaded = index => loaded = index;
+        StandIn.Pause(true);
+        PlayerPrefs.SetString("NEXT_LEVELS_CHECK", (DateTime.Now.Ticks - 10000000L).ToString());
+        StandIn.Pause(false);
+        Assert.True(StandIn.RunUntil(() => loaded == 3, 2));
+        Assert.False(PlayerPrefs.HasKey("NEXT_LEVELS_CHECK"));
     }
 
     [Fact]
@@ -200,22 +211,24 @@ public class DailyChallengeTests : World
     public void LeaderboardsShowPlaceholdersAndThePlayersTime()
     {
         CultureInfo.CurrentUICulture = new CultureInfo("en");
+        Environment.SetEnvironmentVariable("PLAYER_NAME", "Eva");
         Resume(60);
         string names = Text(screen.todayNamesObject);
         Assert.StartsWith("No data\n<#545454>No data</color>\nNo data\n", names);
         Assert.Equal(10, names.Split("No data").Length - 1);
 
-        // The player's time takes its place in today's ranking; slower than all of a short
-        // ranking, the player's line comes below it.
+        // The signed-in player's time takes its place in today's ranking; slower than all of a
+        // short ranking, the player's line comes below it. Each line has its streak.
         SecurePlayerPrefs.SetString("TODAY_HIGHSCORE", Ranking);
         SecurePlayerPrefs.SetInt("LAST_SCORE", 15000);
         SecurePlayerPrefs.SetString("YESTERDAY_HIGHSCORE", Ranking);
         SecurePlayerPrefs.SetInt("YESTERDAY_SCORE", 40000);
         screen.SetHighscores();
 
-        Assert.Equal("1. A\n<#00eaff>2. Alex\n</color>3. C\n", Text(screen.todayNamesObject));
+        Assert.Equal("1. A\n<#00eaff>2. Eva\n</color>3. C\n", Text(screen.todayNamesObject));
         Assert.Equal("0:10.000\n<#00eaff>0:15.000\n</color>0:30.000\n", Text(screen.todayTimesObject));
-        Assert.Equal("1. A\n<#545454>2. B\n</color>3. C\n···\n<#00eaff>Alex\n</color>", Text(screen.yesterdayNamesObject));
-        Assert.Equal("<#545454>1\n</color><#00eaff>1\n</color>", Text(screen.yesterdayStreaksObject));
+        Assert.Equal("1\n<#00eaff>1\n</color>1\n", Text(screen.todayStreaksObject));
+        Assert.Equal("1. A\n<#545454>2. B\n</color>3. C\n···\n<#00eaff>Eva\n</color>", Text(screen.yesterdayNamesObject));
+        Assert.Equal("1\n<#545454>1\n</color>1\n···\n<#00eaff>1\n</color>", Text(screen.yesterdayStreaksObject));
     }
 }

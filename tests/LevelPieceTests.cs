@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -66,6 +67,11 @@ public class LevelPieceTests : World
         spin.rightSpin = true;
         Frames(5);
         Assert.Equal(0, block.laser.transform.eulerAngles.z, 2);
+
+        // A device with a decimal comma reads the level's speed the same.
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        block.Init("spin-22.5");
+        Assert.Equal(22.5f, spin.speed);
     }
 
     static GameObject[] Tornados(Transform block)
@@ -132,6 +138,10 @@ public class LevelPieceTests : World
         Assert.False(laser.goingLeft);
         Assert.InRange(xs.Max(), 4.99f, 5.41f);
         Assert.InRange(xs.Skip(10).Min(), 0.59f, 1.01f);
+
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        laser.Init("laser-4-2.5");
+        Assert.Equal(2.5f, laser.speed);
     }
 
     [Fact]

@@ -22,8 +22,8 @@ public class LaserLeftRight : BlockWithParams
     public override void Init(string parameters)
     {
         // Parameters are dash-separated; the second field is length and an optional third is
-        // speed, e.g. "x-4-2.5" sets length 4 and speed 2.5 whatever the device's culture. float.Parse
-        // throws on non-numeric fields.
+        // speed, e.g. "x-4-2.5" sets length 4 and speed 2.5 whatever the device's culture.
+        // float.Parse throws on non-numeric fields.
         string[] splittedResult = parameters.Split('-');
         if(splittedResult.Length == 2)
         {

@@ -16,7 +16,6 @@ public class LaserLeftRight : BlockWithParams
     {
         leftPos = gameObject.transform.localPosition.x;
         rightPos = leftPos + length;
-        speed = speed;
     }
 
     public override void Init(string parameters)

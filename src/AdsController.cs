@@ -140,7 +140,7 @@ public class AdsController : MonoBehaviour {
         if (canvas != null) {
             GameObject consent = GameObject.FindGameObjectWithTag("Consent");
             if (consent == null) {
-                GameObject newConsentDialog = Instantiate(consentDialog, canvas.transform);
+                Instantiate(consentDialog, canvas.transform);
             }
         }
     }

@@ -25,7 +25,7 @@ public class BlockLaser : BlockWithParams {
 
 		laser.transform.localScale = new Vector3(width,1,1);
 		// The laser is centred on its scaled width, so width 4 puts it at x 2.
-		laser.transform.localPosition = new Vector3((float)width/2.0f,0,0);
+		laser.transform.localPosition = new Vector3(width/2.0f,0,0);
 		// The end piece shifts by width-1 from its prefab position.
 		endSquare.transform.localPosition = new Vector3(width-1+pos.x,pos.y,0);
 

@@ -9,7 +9,7 @@ public class Bounce : MonoBehaviour {
             Rigidbody2D r = other.gameObject.GetComponent<Rigidbody2D>();
             // The impulse follows the pad's own up axis, so a rotated pad pushes sideways. The
             // velocity change is magnitude divided by the ball's mass.
-            r.AddForce(transform.gameObject.transform.up * magnitude, ForceMode2D.Impulse);
+            r.AddForce(transform.up * magnitude, ForceMode2D.Impulse);
             Play2DClipAtPoint();
         }
 	}

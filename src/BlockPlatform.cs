@@ -18,9 +18,9 @@ public class BlockPlatform : BlockWithParams {
 	public void Init(int width)
 	{
 		// Only x is replaced; the prefab's y scale is kept.
-		Vector3 pos = platform.transform.localScale;
+		Vector3 scale = platform.transform.localScale;
 		
-		platform.transform.localScale = new Vector3(width,pos.y,1);
+		platform.transform.localScale = new Vector3(width,scale.y,1);
 		// Platform length equals its width in units.
 		gameObject.GetComponent<BlockInfo>().length = width;
 	}
